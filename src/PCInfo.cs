@@ -232,9 +232,9 @@ namespace Common
                 ManagementObject mo = new ManagementObject("win32_logicaldisk.deviceid=\"" + diskStr + ":\"");
                 mo.Get();
                 SystemDiskLabel = mo.GetPropertyValue("VolumeSerialNumber").ToString();
-                // The raw volume serial is passed through StringOper.GetGallaroHashFromString,
+                // The raw volume serial is passed through StringOper.GetZxrdHashFromString,
                 // never returned as is.
-                SystemDiskLabel = StringOper.GetGallaroHashFromString(SystemDiskLabel);
+                SystemDiskLabel = StringOper.GetZxrdHashFromString(SystemDiskLabel);
             }
             catch (Exception)
             {
