@@ -67,8 +67,9 @@ namespace Common {
                 dt.Columns.Add( dc );
             }
 
-            // If AllowUserToAddRows is on, the empty new-row is copied here too.
+            // The empty new-row that AllowUserToAddRows shows is not data, so it is skipped.
             for ( int j = 0; j < dv.Rows.Count; j++ ) {
+                if ( dv.Rows[ j ].IsNewRow ) continue;
                 DataRow dr = dt.NewRow();
                 for ( int i = 0; i < dv.Columns.Count; i++ ) {
                     dr[ i ] = dv.Rows[ j ].Cells[ i ].Value;

@@ -72,8 +72,8 @@ namespace Common {
         /// </summary>
         /// <param name="txt"></param>
         public static bool IsEmail( string txt ) {
-            // The pattern is not anchored, so any text that contains an address-like part matches.
-            Regex reg = new Regex( @"\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" );
+            // The pattern is anchored, so the whole text must be the address.
+            Regex reg = new Regex( @"^\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$" );
             return reg.IsMatch( txt );
         }
 
@@ -117,11 +117,12 @@ namespace Common {
         /// <param name="c">需验证的字符</param>
         public static bool IsSymbol( char c ) {
             int ii = ( int )c;
-            // These are the ASCII punctuation ranges between digits and letters; 127 is included.
+            // These are the ASCII punctuation ranges between digits and letters; they end at 126
+            // '~', since 127 is the control character DEL.
             if ( ( ii >= 33 && ii <= 47 ) ||
                 ( ii >= 58 && ii <= 64 ) ||
                 ( ii >= 91 && ii <= 96 ) ||
-                ( ii >= 123 && ii <= 127 ) ) {
+                ( ii >= 123 && ii <= 126 ) ) {
                 return true;
             } else {
                 return false;

@@ -116,7 +116,7 @@ namespace Common {
             if ( nodeCell == null ) return "CELLNULL";
             XmlNode nodeV = XMLHelper.GetChildNodeByName( nodeCell, "v" );
             string value = XMLHelper.GetXmlStringByNode( nodeV );
-            if ( value == null ) return "CELLBLANK";
+            if ( XMLHelper.ResultIsNULL( value ) ) return "CELLBLANK";
             string t = XMLHelper.GetTextAttrByNameAndNode( nodeCell, "t" );
             //读取数据类型，如果有t表示str,这些从0开始
             if ( t == "s" ) {
