@@ -477,7 +477,7 @@ namespace Common
                     }
                     else
                     {
-                        fileLlist[v] = fileLlist[v].Replace(oldvalue, value);
+                        fileLlist[v] = pitem + ":" + value;
                     }
                 }
                 sb.Append(fileLlist[v]);
@@ -847,7 +847,7 @@ namespace Common
             }
             try
             {
-                FileStream fsWrite = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write);
+                FileStream fsWrite = new FileStream(fileName, FileMode.Create, FileAccess.Write);
                 fsWrite.Write(fileBytes, 0, fileBytes.Length);
                 fsWrite.Close();
             }
