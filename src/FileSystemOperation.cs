@@ -1187,6 +1187,7 @@ namespace Common
                 Stream hStream = hWebRequest.GetResponse().GetResponseStream();
                 StreamReader sReader = new StreamReader(hStream, encoder);
                 htmlStr = sReader.ReadToEnd();
+                sReader.Close();
 
             }
             catch (Exception ex)
@@ -1225,6 +1226,7 @@ namespace Common
                 Stream hStream = hWebRequest.GetResponse().GetResponseStream();
                 StreamReader sReader = new StreamReader(hStream, encoder);
                 htmlStr = sReader.ReadToEnd();
+                sReader.Close();
             }
             catch (Exception ex)
             {

@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Common;
+
+namespace ExcelLines
+{
+    /// <summary>
+    /// Prints the lines of a workbook's first sheet, the column names first.
+    /// </summary>
+    class Program
+    {
+        static int Main(string[] args)
+        {
+            if (args.Length != 1)
+            {
+                Console.Error.WriteLine("usage: ExcelLines.exe <workbook.xls|workbook.xlsx>");
+                return 2;
+            }
+            List<string> lines = File.Exists(args[0]) ? new ExcelUtility().ExcelToStrList(args[0]) : null;
+            if (lines == null)
+            {
+                Console.Error.WriteLine("cannot read " + args[0]);
+                return 1;
+            }
+            foreach (string line in lines) Console.WriteLine(line);
+            return 0;
+        }
+    }
+}
