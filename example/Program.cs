@@ -17,7 +17,9 @@ namespace ExcelLines
                 Console.Error.WriteLine("usage: ExcelLines.exe <workbook.xls|workbook.xlsx>");
                 return 2;
             }
-            List<string> lines = File.Exists(args[0]) ? new ExcelUtility().ExcelToStrList(args[0]) : null;
+            // A full path, so the reader unzips beside the workbook.
+            string file = Path.GetFullPath(args[0]);
+            List<string> lines = File.Exists(file) ? new ExcelUtility().ExcelToStrList(file) : null;
             if (lines == null)
             {
                 Console.Error.WriteLine("cannot read " + args[0]);
