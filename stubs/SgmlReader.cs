@@ -42,24 +42,24 @@ namespace Common
             page.OptionFixNestedTags = true;
             page.LoadHtml(html);
             XmlDocument doc = new XmlDocument();
+            // The top-level elements and texts that are not blank.
             HtmlNode root = null;
-            int elements = 0;
+            int parts = 0;
             foreach (HtmlNode node in page.DocumentNode.ChildNodes)
             {
-                if (node.NodeType == HtmlNodeType.Element) { root = node; elements++; }
-                else if (node.NodeType == HtmlNodeType.Text && node.InnerText.Trim() != "") elements = 2;
+                if (node.NodeType == HtmlNodeType.Element) root = node;
+                if (node.NodeType == HtmlNodeType.Element || (node.NodeType == HtmlNodeType.Text && node.InnerText.Trim() != "")) parts++;
             }
-            if (elements == 1 && IsPlainName(root.Name))
+            if (parts == 1 && root != null && IsPlainName(root.Name))
             {
                 AddNode(doc, doc, root);
             }
             else
             {
-                // Several top-level parts are wrapped in an html element, as the HTML doctype
-                // implies.
-                XmlElement html0 = doc.CreateElement("html");
-                doc.AppendChild(html0);
-                foreach (HtmlNode node in page.DocumentNode.ChildNodes) AddNode(doc, html0, node);
+                // Any other content is wrapped in an html element, as the HTML doctype implies.
+                XmlElement wrapper = doc.CreateElement("html");
+                doc.AppendChild(wrapper);
+                foreach (HtmlNode node in page.DocumentNode.ChildNodes) AddNode(doc, wrapper, node);
             }
             return doc;
         }
