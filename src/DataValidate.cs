@@ -31,7 +31,7 @@ namespace Common {
             Regex objTwoDotPattern = new Regex( "[0-9]*[.][0-9]*[.][0-9]*" );
             Regex objTwoMinusPattern = new Regex( "[0-9]*[-][0-9]*[-][0-9]*" );
             string strValidRealPattern = "^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$";
-            string strValidIntegerPattern = "^([-]|[0-9])[0-9]*$";
+            string strValidIntegerPattern = "^[-]?[0-9]+$";
             Regex objNumberPattern = new Regex( "(" + strValidRealPattern + ")|(" + strValidIntegerPattern + ")" );
             // The text must contain only digits, '.' and '-', with at most one '.' and at most one
             // '-', and must match the real or integer shape. For example "-1.5" passes and "1.2.3"
@@ -162,15 +162,15 @@ namespace Common {
                 if ( ipAddress == "127.0.0.1" ) {
                     return true;
                 } else {
-                    // These are plain prefix tests on the text: every address starting with
-                    // "192.", "172.", "169." or "10." counts as local.
-                    if ( ipAddress.IndexOf( "192." ) == 0 ) {
+                    // These are prefix tests on the text for the private and link-local ranges:
+                    // 192.168., 172.16. to 172.31., 169.254. and 10.
+                    if ( ipAddress.IndexOf( "192.168." ) == 0 ) {
                         return true;
                     } else {
-                        if ( ipAddress.IndexOf( "172." ) == 0 ) {
+                        if ( Regex.IsMatch( ipAddress, @"^172\.(1[6-9]|2[0-9]|3[01])\." ) ) {
                             return true;
                         } else {
-                            if ( ipAddress.IndexOf( "169." ) == 0 ) {
+                            if ( ipAddress.IndexOf( "169.254." ) == 0 ) {
                                 return true;
                             } else {
                                 if ( ipAddress.IndexOf( "10." ) == 0 ) {

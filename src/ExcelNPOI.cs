@@ -54,10 +54,10 @@ namespace Common {
 
                         dataTable = new DataTable();
                         if ( sheet != null ) {
-                            // LastRowNum is zero-based. A sheet whose only content is the header
-                            // row gives 0, which leaves the table without columns or rows.
+                            // LastRowNum is zero-based, so a sheet of one row gives 0 as an empty
+                            // sheet does; the rows that are there tell them apart.
                             int rowCount = sheet.LastRowNum;//总行数
-                            if ( rowCount > 0 ) {
+                            if ( sheet.PhysicalNumberOfRows > 0 ) {
                                 IRow firstRow = sheet.GetRow( 0 );//第一行
                                 // The first row's LastCellNum fixes the column count, so cells to
                                 // the right of it in later rows are dropped.
@@ -67,22 +67,18 @@ namespace Common {
                                 string colStr;
                                 if ( isColumnName ) {
                                     startRow = 1;
-                                    StringBuilder sb = new StringBuilder();
                                     for ( int i = 0; i < cellCount; i++ ) {
                                         cell = firstRow.GetCell( i );
                                         colStr = "col_" + i;
-                                        // A non-text header cell makes StringCellValue throw; the
-                                        // catch then turns the whole import into null.
-                                        if ( cell != null && cell.StringCellValue != null ) {
-                                            colStr = cell.StringCellValue;
-                                            // Duplicates are found by substring over the names
-                                            // joined with "-", so a name inside an earlier one
-                                            // also gets a suffix. For example "ab" then "a" in
-                                            // column 1 gives "a_1".
-                                            if ( sb.ToString().IndexOf( colStr ) >= 0 ) {
+                                        // A number or date in the header is taken as its text.
+                                        if ( cell != null && cell.ToString() != null ) {
+                                            colStr = cell.ToString();
+                                            // A name that an earlier column already has, in any
+                                            // case, gets its position: "a" then "A" in column 1
+                                            // gives "A_1".
+                                            if ( dataTable.Columns.Contains( colStr ) ) {
                                                 colStr = colStr + "_" + i;
                                             }
-                                            sb.Append( colStr + "-" );
                                         }
                                         column = new DataColumn( colStr );
                                         dataTable.Columns.Add( column );

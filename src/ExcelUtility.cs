@@ -125,16 +125,13 @@ namespace Common {
             List<string> sl = StringOper.StrToList(tmpRow,0,',');
             int colCount = sl.Count;
             //添加表Cloumn
-            StringBuilder sb = new StringBuilder();
             for ( int j = 0; j < colCount; j++ ) {
                 string colStr = sl[ j ];
-                //防止别名建立重名有问题
-                if ( sb.ToString().IndexOf( colStr ) >= 0 ) {
+                //防止别名建立重名有问题（已有同名列，不分大小写）
+                if ( retDataTable.Columns.Contains( colStr ) ) {
                     colStr = colStr + "_" + j;
 
                 }
-                //记录已添加列名
-                sb.Append( colStr + "-" );
                 //添加列
                 DataColumn dc = new DataColumn( colStr );
                 retDataTable.Columns.Add( dc );

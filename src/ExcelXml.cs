@@ -28,7 +28,7 @@ namespace Common {
             string xmlFilePath = zipFilePath + @"xl/worksheets/sheet" + sheetNo + ".xml";//XML文件路径
             //第一行勇做列名，第一列是行头，不用处理
             XmlNodeList rows = XMLHelper.GetXmlNodeListByXpath( xmlFilePath, @"e:worksheet/e:sheetData/e:row", "e", excelNameSpace );
-            if ( rows.Count <= 0 ) return null;
+            if ( rows == null || rows.Count <= 0 ) { FileClose(); return null; }
             XmlNodeList cols = XMLHelper.GetSonNodeListByXpath( rows[ 0 ], @"e:c", "e", excelNameSpace );
             for ( int i = 0; i < cols.Count; ++i ) {
                 // Every header gets its position appended, e.g. "Name_0", so repeated names never
@@ -43,12 +43,14 @@ namespace Common {
                 XmlNodeList cells = XMLHelper.GetSonNodeListByXpath( rows[ i ], @"e:c", "e", excelNameSpace );
                 dataRow = dataTable.NewRow();
                 int tmpCnt = cells.Count;
-                // Cells are taken by position, not by their r reference. Rows with skipped empty
-                // cells therefore shift values left, and cells beyond the header width are
-                // dropped.
+                // Each cell goes to the column of its r reference, so a skipped empty cell
+                // leaves its column empty; a cell without r keeps its position, and cells beyond
+                // the header width are dropped.
                 if ( cols.Count < tmpCnt ) tmpCnt = cols.Count;
                 for ( int j = 0; j < tmpCnt; ++j ) {
-                    dataRow[ j ] = readCellData( cells[ j ] );
+                    string cellRef = XMLHelper.GetTextAttrByNameAndNode( cells[ j ], "r" );
+                    int col = XMLHelper.ResultIsNULL( cellRef ) ? j : colNumber( cellRef ) - 1;
+                    if ( col < cols.Count ) dataRow[ col ] = readCellData( cells[ j ] );
                 }
                 dataTable.Rows.Add( dataRow );
             }
@@ -71,9 +73,9 @@ namespace Common {
             // XPath positions are 1-based, so row index 0 becomes row[1].
             string rowIndexStr = StringOper.ObjectToString( rowIndex + 1 ).Trim();
             XmlNode row = XMLHelper.GetXmlNodeByXpath( xmlFilePath, @"e:worksheet/e:sheetData/e:row[" + rowIndexStr + "]", "e", excelNameSpace );
-            if ( row == null ) return null;
+            if ( row == null ) { FileClose(); return null; }
             XmlNodeList childNodes = XMLHelper.GetSonNodeListByXpath( row, @"e:c", "e", excelNameSpace );
-            if ( childNodes == null ) return null;
+            if ( childNodes == null ) { FileClose(); return null; }
             //获取行末
             XmlNode nodeLast = childNodes[ childNodes.Count - 1 ];
             string rnLast = XMLHelper.GetSonStringByXpath( nodeLast, "@r" );
@@ -99,11 +101,29 @@ namespace Common {
         /// <param name="ch0">取字母的最后一个</param>
         /// <returns>字母列表</returns>
         private static List<string> getAlphabetsByChr( string ch0 ) {
-            // Only single letters A to Z are listed, so columns past Z are not covered.
-            const string allStr = "A,B,C,D,E,F,G,H,I,J,K,L,M,N,O,P,Q,R,S,T,U,V,W,X,Y,Z";
-            string ch = ch0.ToUpper().Trim();
-            string retStr = StringOper.GetLeftStr(allStr,ch) + ch;
-            return StringOper.StrToList( retStr, 0, ',' );
+            // Past Z the names go on as AA, AB, ... as the columns of a sheet do; a missing
+            // reference ("NULL_N") lists no columns.
+            List<string> result = new List<string>();
+            int last = XMLHelper.ResultIsNULL( ch0 ) ? 0 : colNumber( ch0.ToUpper().Trim() );
+            for ( int n = 1; n <= last; n++ ) {
+                string ch = "";
+                for ( int k = n; k > 0; k = ( k - 1 ) / 26 ) ch = ( char )( 'A' + ( k - 1 ) % 26 ) + ch;
+                result.Add( ch );
+            }
+            return result;
+        }
+        /// <summary>
+        /// 列字母的序号，A为1，AA为27；读到非字母为止，没有字母为0
+        /// </summary>
+        /// <param name="cellRef">列名或单元格引用，如AB12</param>
+        /// <returns>列序号</returns>
+        private static int colNumber( string cellRef ) {
+            int n = 0;
+            foreach ( char c in cellRef ) {
+                if ( c < 'A' || c > 'Z' ) break;
+                n = n * 26 + c - 'A' + 1;
+            }
+            return n;
         }
         /// <summary>
         /// 从XML节点读取Cell的数据

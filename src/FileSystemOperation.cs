@@ -621,6 +621,7 @@ namespace Common
                 if (bmp == null) return rstStr;
                 FileInfo fI = new FileInfo(picName);
                 rstStr = "W" + bmp.Size.Width + "H" + bmp.Size.Height + "S" + fI.Length.ToString();
+                bmp.Dispose();
             }
             return rstStr;
         }
@@ -648,6 +649,7 @@ namespace Common
                 rstStr = rstStr + "_3" + ColorTranslator.ToHtml(pc);
                 pc = bmp.GetPixel(width - 1, higth - 1);
                 rstStr = rstStr + "_4" + ColorTranslator.ToHtml(pc);
+                bmp.Dispose();
             }
             return rstStr;
         }
@@ -666,8 +668,8 @@ namespace Common
                 if (bmp == null) return rstColor;
                 int width = bmp.Size.Width;
                 int higth = bmp.Size.Height;
-                if ((startX >= width) || (startY >= higth)) return rstColor;
-                rstColor = bmp.GetPixel(startX, startY);
+                if ((startX < width) && (startY < higth)) rstColor = bmp.GetPixel(startX, startY);
+                bmp.Dispose();
             }
             return rstColor;
         }
@@ -801,7 +803,10 @@ namespace Common
             try
             {
                 mss = new MemoryStream(bytes);
-                return new Bitmap(new Bitmap(ms));
+                using (Bitmap bmp = new Bitmap(ms))
+                {
+                    return new Bitmap(bmp);
+                }
             }
             catch (ArgumentNullException)
             {
@@ -1018,12 +1023,7 @@ namespace Common
                         entry.Extract(bakPath);
                     }
                 }
-                DirectoryInfo d = new DirectoryInfo(bakPath);
-                StringBuilder sb1 = new StringBuilder();
-                foreach (FileInfo fs in d.GetFiles("*.*", SearchOption.TopDirectoryOnly))
-                {
-                    FileSystemOperation.CopyFile(fs.FullName, savePath);
-                }
+                CopyFolder(bakPath, savePath);
             }
             catch
             { }
@@ -1127,6 +1127,8 @@ namespace Common
         public int DownloadFile(string URL, string filename, ProgressBar prog)
         {
             if (isRemote == 0) return 0;
+            HttpWebResponse myrp = null;
+            Stream so = null;
             try
             {
                 if (new FileSystemOperation().GetFilenSize(filename) > 20480 && new FileSystemOperation().getFileModiSpanTime(filename, 0) < 12000)
@@ -1135,15 +1137,17 @@ namespace Common
                 }
 
                 HttpWebRequest Myrq = (HttpWebRequest)HttpWebRequest.Create(URL);
-                HttpWebResponse myrp = (HttpWebResponse)Myrq.GetResponse();
+                myrp = (HttpWebResponse)Myrq.GetResponse();
                 long totalBytes = myrp.ContentLength;
+                // A server that gives no length (-1) leaves the bar as it is.
+                if (totalBytes < 0) prog = null;
                 if (prog != null)
                 {
                     prog.Maximum = (int)totalBytes;
                 }
 
                 Stream st = myrp.GetResponseStream();
-                Stream so = new FileStream(filename, FileMode.Create);
+                so = new FileStream(filename, FileMode.Create);
                 long totalDownloadedByte = 0;
                 byte[] by = new byte[1024];
                 int osize = st.Read(by, 0, (int)by.Length);
@@ -1165,6 +1169,8 @@ namespace Common
             }
             catch (Exception ex)
             {
+                if (so != null) so.Close();
+                if (myrp != null) myrp.Close();
                 FileSystemOperation.WriteLog("downfile.log", URL, ex.Message, "", "");
                 return 0;
             }
@@ -1185,9 +1191,10 @@ namespace Common
                 Encoding encoder = Str2Encoding(enCoding);
                 HttpWebRequest hWebRequest = (HttpWebRequest)WebRequest.Create(uri);
                 Stream hStream = hWebRequest.GetResponse().GetResponseStream();
-                StreamReader sReader = new StreamReader(hStream, encoder);
-                htmlStr = sReader.ReadToEnd();
-                sReader.Close();
+                using (StreamReader sReader = new StreamReader(hStream, encoder))
+                {
+                    htmlStr = sReader.ReadToEnd();
+                }
 
             }
             catch (Exception ex)
@@ -1224,9 +1231,10 @@ namespace Common
                 Encoding encoder = Str2Encoding(enCoding);
                 HttpWebRequest hWebRequest = (HttpWebRequest)WebRequest.Create(uri);
                 Stream hStream = hWebRequest.GetResponse().GetResponseStream();
-                StreamReader sReader = new StreamReader(hStream, encoder);
-                htmlStr = sReader.ReadToEnd();
-                sReader.Close();
+                using (StreamReader sReader = new StreamReader(hStream, encoder))
+                {
+                    htmlStr = sReader.ReadToEnd();
+                }
             }
             catch (Exception ex)
             {
@@ -1435,7 +1443,7 @@ namespace Common
 
                 if (file.IndexOf("errlog.txt") > 0 && isRemote != 0)            //错误日志由远程站点直接统计
                 {
-                    string httpUrl = "http://www.reports.example/Submit/errlog?lbl=" + lbl + "&log=" + log + "&fulkhh=" + khh + "&kmdm=" + km;
+                    string httpUrl = "http://www.reports.example/Submit/errlog?lbl=" + WebUtility.UrlEncode(lbl) + "&log=" + WebUtility.UrlEncode(log) + "&fulkhh=" + WebUtility.UrlEncode(khh) + "&kmdm=" + WebUtility.UrlEncode(km);
                     GetTxtFromUri(httpUrl);
                 }
 

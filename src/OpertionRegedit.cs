@@ -38,6 +38,7 @@ namespace Common
                 }
                 else
                     value = rSubKey.GetValue(keyName, "none").ToString();
+                rSubKey.Close();
                 rMainKey.Close();
             }
             catch (Exception)
@@ -78,6 +79,7 @@ namespace Common
             RegistryKey rMainKey = GetMainKey(mainKey);
             RegistryKey rSubKey = rMainKey.OpenSubKey(subKey);
             string[] keyNameList = rSubKey.GetValueNames();
+            rSubKey.Close();
             foreach (string item in keyNameList)
             {
                 // Reopens the key for every value so multi-string handling and the "NONE" fallback
@@ -106,6 +108,7 @@ namespace Common
                 // Always stored as REG_SZ, replacing whatever kind the value had before. Write
                 // failures are swallowed, and the caller gets no signal.
                 rSubKey.SetValue(keyName, value, RegistryValueKind.String);
+                rSubKey.Close();
                 rMainKey.Close();
             }
             catch (Exception)

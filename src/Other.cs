@@ -13,8 +13,12 @@ namespace Common
             process.StartInfo.RedirectStandardError = true;//重定向标准错误输出
             process.StartInfo.CreateNoWindow = false;//是否在新窗口中启动该进程的值
             process.Start();
+            // The redirected output is read and dropped as it comes, so cmd never waits on a
+            // full pipe.
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
             // The trailing "exit" makes cmd terminate after the command. The method returns
-            // without waiting, and the redirected output is never read.
+            // without waiting.
             process.StandardInput.WriteLine(cmdStr);//向cmd窗口发送输入信息
             process.StandardInput.WriteLine("exit");
         }

@@ -72,22 +72,22 @@ namespace Common
         {
             ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = 'TRUE'");
             ManagementObjectCollection queryCollection = query.Get();
-            // Returns null unless an enabled adapter lists an address whose string exactly equals
-            // what GetPcIP returns.
-            string localIP = GetPcIP();
+            // Returns null unless an enabled adapter lists one of the addresses that GetPcIP
+            // returns, joined with commas.
+            List<string> localIP = StringOper.StrToList(GetPcIP(), 0, ',');
 
             foreach (ManagementObject mo in queryCollection)
             {
                 String[] addresses = (String[])mo["IPAddress"];
                 foreach (string ipad in addresses)
                 {
-                    if (ipad == localIP)
+                    if (localIP.Contains(ipad))
                     {
                         String[] subnet = (String[])mo["IPSubnet"];
                         String[] Gateways = (String[])mo["DefaultIPGateway"];
 
-                        byte[] addr = IPAddress.Parse(addresses[0]).GetAddressBytes();
-                        byte[] mask = IPAddress.Parse(subnet[0]).GetAddressBytes();
+                        byte[] addr = IPAddress.Parse(ipad).GetAddressBytes();
+                        byte[] mask = IPAddress.Parse(subnet[Array.IndexOf(addresses, ipad)]).GetAddressBytes();
                         IPAddress broadcast;
                         for (int i = 0; i < addr.Length; i++)
                             addr[i] = (byte)(~mask[i] | addr[i]);

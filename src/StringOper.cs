@@ -123,7 +123,7 @@ namespace Common
             if (txt == null) return "";
             string result;
             int l = txt.IndexOf(lsplit);
-            int r = txt.IndexOf(rsplit, l + 1);
+            int r = l < 0 ? -1 : txt.IndexOf(rsplit, l + lsplit.Length);
             if (l >= 0 && r > l)
             {
                 result = txt.Substring(l + lsplit.Length, r - l - lsplit.Length);
@@ -369,7 +369,7 @@ namespace Common
         }
         public static string ListToStr(List<string> strList, string splitString)
         {
-            if (strList == null) return "";
+            if (strList == null || strList.Count == 0) return "";
             StringBuilder resString = new StringBuilder();
             foreach (string i in strList)
             {
@@ -1198,10 +1198,9 @@ namespace Common
         {
             if (str0 == null) return "";
             string str = str0;
-            if (str.IndexOf("&") >= 0 && str.IndexOf("&amp;") < 0 && str.IndexOf("&lt;") < 0
-                && str.IndexOf("&gt;") < 0 && str.IndexOf("&quot;") < 0 && str.IndexOf("&apos;") < 0)
+            if (str.IndexOf("&") >= 0)
             {
-                str = str.Replace("&", "&amp;");
+                str = System.Text.RegularExpressions.Regex.Replace(str, "&(?!(amp|lt|gt|quot|apos);)", "&amp;");
             }
             str = str.Replace("<", "&lt;");
             str = str.Replace(">", "&gt;");

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 using System.Collections.Generic;
 
@@ -178,10 +179,9 @@ namespace Common
             xPath0 = xPath0.Replace("///", "//");
             xPath0 = xPath0.Replace("///", "//");
             if (fatherNode.NodeType != XmlNodeType.Element) return null;
-            // The owner document is reloaded from the parent's outer XML, so every other node of
-            // that document is replaced and existing node references into it become detached;
-            // callers must not rely on the original tree after this call.
-            XmlDocument xmlDoc = fatherNode.OwnerDocument; //第一步: 创建xml对象
+            // The parent's outer XML is loaded into a document of its own, so the caller's
+            // document is left as it is.
+            XmlDocument xmlDoc = new XmlDocument(); //第一步: 创建xml对象
             xmlDoc.InnerXml = fatherNode.OuterXml; //第二步: 在xml文档中加载xml
 
             XmlNodeList result = GetNodeListByXpath(xmlDoc, xPath0, na, nSt, na2, nSt2, na3, nSt3
@@ -228,11 +228,11 @@ namespace Common
             // A non-element parent is returned unchanged rather than null, so callers cannot tell
             // "not found" from "not searchable".
             if (fatherNode.NodeType != XmlNodeType.Element) return fatherNode;
-            XmlDocument xmlDoc = fatherNode.OwnerDocument; //第一步: 创建xml对象
+            XmlDocument xmlDoc = new XmlDocument(); //第一步: 创建xml对象
 
                         
 
-            // The owner document is replaced by the parent's outer XML, and unlike
+            // The parent's outer XML is loaded into a document of its own, and unlike
             // GetSonNodeBySimXpath the path is used as given, without adding "//" or stripping
             // trailing slashes.
             xmlDoc.InnerXml = fatherNode.OuterXml; //第二步: 在xml文档中加载xml
@@ -254,12 +254,12 @@ namespace Common
             xPath0 = xPath0.Replace("///", "//");
             // Non-element parents are returned as they are, not searched.
             if (fatherNode.NodeType != XmlNodeType.Element) return fatherNode;
-            XmlDocument xmlDoc = fatherNode.OwnerDocument; //第一步: 创建xml对象
+            XmlDocument xmlDoc = new XmlDocument(); //第一步: 创建xml对象
 
 
 
-            // Same as in GetSonNodeListByXpath: the whole owner document is overwritten with the
-            // parent's outer XML, so the caller's document loses all content outside this node.
+            // Same as in GetSonNodeListByXpath: the parent's outer XML is loaded into a document
+            // of its own, so the caller's document keeps all its content.
             xmlDoc.InnerXml = fatherNode.OuterXml; //第二步: 在xml文档中加载xml
             XmlNode result = GetNodeByXpath(xmlDoc, xPath0, na, nSt, na2, nSt2, na3, nSt3
                                             , na4, nSt4);
@@ -494,7 +494,7 @@ namespace Common
             {
                 if (delAttribute)
                 {
-                    attribute = StringOper.GetMidStr(xmlStr0, "<" + keys, ">");
+                    attribute = Regex.Match(xmlStr0, "<" + Regex.Escape(keys) + @"(\s[^>]*)?>").Groups[1].Value;
                     beginKey = "<" + keys+attribute + ">";
                 }
 
@@ -629,15 +629,14 @@ namespace Common
 
 
         /// <summary>
-        /// Only direct children of the root element are searched, with a case-sensitive "Id"
-        /// attribute. The cast in the loop throws if the root has non-element children such as
-        /// comments or text.
+        /// Only direct child elements of the root element are searched, with a case-sensitive
+        /// "Id" attribute; comments and text between them are passed over.
         /// </summary>
         public static XmlElement GetElementById(XmlDocument xmlDocument, string id)
         {
             //适用于id可以唯一的定位xml document中的节点
 
-            foreach (XmlElement e in xmlDocument.DocumentElement.ChildNodes)
+            foreach (XmlElement e in xmlDocument.DocumentElement.SelectNodes("*"))
             {
                 XmlAttribute idAttr = e.Attributes["Id"];
                 if (idAttr != null && idAttr.Value == id)

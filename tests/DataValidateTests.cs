@@ -63,8 +63,13 @@ namespace Common.Tests
             using (TempDir dir = new TempDir())
             {
                 Assert.True(dv.IsLocalAddr(" 127.0.0.1 "));
-                Assert.True(dv.IsLocalAddr("192.0.2.7"));
+                Assert.True(dv.IsLocalAddr("192.168.2.7"));
+                Assert.True(dv.IsLocalAddr("172.20.0.1"));
                 Assert.True(dv.IsLocalAddr("10.1.2.3"));
+                // Only the private and link-local parts of 192, 172 and 169 are local.
+                Assert.False(dv.IsLocalAddr("192.0.2.7"));
+                Assert.False(dv.IsLocalAddr("172.217.0.1"));
+                Assert.False(dv.IsLocalAddr("169.1.1.1"));
                 Assert.True(dv.IsLocalAddr("host.intranet.example"));
                 Assert.False(dv.IsLocalAddr(".intranet.example"));
                 Assert.False(dv.IsLocalAddr("300.1.1.1"));

@@ -44,7 +44,9 @@ namespace Common.Tests
                     HttpListenerContext context = m_listener.GetContext();
                     string path = context.Request.Url.AbsolutePath;
                     byte[] body = Encoding.UTF8.GetBytes(path == "/big" ? new string('a', 30000) : path == "/sim" ? "sydalin◎one|two" : path == "/txt" ? "  hello  " : "small");
-                    context.Response.ContentLength64 = body.Length;
+                    // "/chunked" is sent without a length.
+                    if (path == "/chunked") context.Response.SendChunked = true;
+                    else context.Response.ContentLength64 = body.Length;
                     context.Response.OutputStream.Write(body, 0, body.Length);
                     context.Response.Close();
                 }
@@ -76,6 +78,9 @@ namespace Common.Tests
                 Assert.Equal(30000, bar.Maximum);
                 Assert.Equal(30000, bar.Value);
                 Assert.Contains(server.Url + "big", File.ReadAllText(dir.File("downfile.log")));
+                // With no length from the server, the bar is left as it is.
+                Assert.Equal(1, fso.DownloadFile(server.Url + "chunked", dir.File("chunked.txt"), new ProgressBar()));
+                Assert.Equal("small", File.ReadAllText(dir.File("chunked.txt")));
                 // A copy of over 20480 bytes, written within 12000 seconds, is kept as it is.
                 Assert.Equal(1, fso.DownloadFile(server.Url + "small", dir.File("big.txt"), null));
                 Assert.Equal(30000, new FileInfo(dir.File("big.txt")).Length);

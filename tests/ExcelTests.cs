@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
 using Xunit;
 
 namespace Common.Tests
@@ -98,6 +100,37 @@ namespace Common.Tests
                 Assert.Null(new ExcelNPOI().ExcelFile2DataTable(dir.File("text.xls")));
                 // The workbook's unzip folder is removed after reading.
                 Assert.Equal(3, Directory.GetFileSystemEntries(dir.Path).Length);
+            }
+        }
+
+        [Fact]
+        public void CellsAndHeadersAreReadWhereTheyStand()
+        {
+            using (TempDir dir = new TempDir())
+            {
+                XSSFWorkbook book = new XSSFWorkbook();
+                ISheet sheet = book.CreateSheet("S");
+                IRow header = sheet.CreateRow(0);
+                for (int i = 0; i < 28; i++) header.CreateCell(i).SetCellValue("h" + i);
+                IRow gap = sheet.CreateRow(1);
+                gap.CreateCell(0).SetCellValue("a");
+                gap.CreateCell(27).SetCellValue("ab");
+                using (FileStream fs = File.Create(dir.File("wide.xlsx"))) book.Write(fs);
+                // A skipped cell leaves its column empty, and the columns go on past Z.
+                DataTable table = new ExcelXml().ExcelFile2DataTable(dir.File("wide.xlsx"));
+                Assert.Equal(DBNull.Value, table.Rows[0][1]);
+                Assert.Equal("ab", table.Rows[0][27]);
+                List<string> line = ExcelXml.getXlsxValuesLine(dir.File("wide.xlsx"), 0);
+                Assert.Equal(28, line.Count);
+                Assert.Equal("h27", line[27]);
+
+                // A number in the header row names its column.
+                HSSFWorkbook old = new HSSFWorkbook();
+                ISheet years = old.CreateSheet("S");
+                years.CreateRow(0).CreateCell(0).SetCellValue(2024);
+                years.CreateRow(1).CreateCell(0).SetCellValue("x");
+                using (FileStream fs = File.Create(dir.File("years.xls"))) old.Write(fs);
+                Assert.Equal("2024", new ExcelNPOI().ExcelFile2DataTable(dir.File("years.xls")).Columns[0].ColumnName);
             }
         }
 

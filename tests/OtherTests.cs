@@ -38,6 +38,9 @@ namespace Common.Tests
                 Assert.Equal("hi\n", WaitForText(dir.File("out.txt"), "hi"));
                 new Other().DosCommand("echo two >> out.txt");
                 Assert.Equal("hi\ntwo\n", WaitForText(dir.File("out.txt"), "two"));
+                // Output larger than a pipe holds does not stop the command.
+                new Other().DosCommand("seq 1 100000; echo done > big.txt");
+                Assert.Equal("done\n", WaitForText(dir.File("big.txt"), "done"));
             }
         }
     }

@@ -58,7 +58,11 @@ namespace Common.Tests
             using (TempDir dir = new TempDir())
             {
                 PCInfo pc = new PCInfo();
-                string ip = pc.GetPcIP();
+                // The forced mode of IsLocalAddr makes the machine's own address local, whatever
+                // its range.
+                string ip = Array.Find(Dns.GetHostEntry(Dns.GetHostName()).AddressList, a => a.AddressFamily == AddressFamily.InterNetwork).ToString();
+                File.WriteAllText(dir.File("concom.ini"), "compulsion");
+                File.WriteAllText(dir.File("connect.ini"), ip);
                 WithWmiData(dir, "Win32_NetworkAdapterConfiguration|IPEnabled=False|IPAddress[]=" + ip + "|IPSubnet[]=255.0.0.0\n"
                     + "Win32_NetworkAdapterConfiguration|IPEnabled=True|IPAddress[]=" + ip + ",fe80::1|IPSubnet[]=255.255.255.0,64\n",
                     () =>

@@ -62,6 +62,7 @@ namespace Common.Tests
             Assert.Equal("1,2", StringOper.ListToStr(new List<int> { 1, 2 }));
             Assert.Equal("1|2", StringOper.ListToStr(new List<int> { 1, 2 }, "|"));
             Assert.Equal("", StringOper.ListToStr((List<string>)null));
+            Assert.Equal("", StringOper.ListToStr(new List<string>()));
             Assert.Equal(new List<string> { "x", "x" }, StringOper.InitListByStr(2, "x"));
             Assert.Equal(new List<string> { "1", "2" }, StringOper.ListIntToListStr(new List<int> { 1, 2 }));
             Assert.Equal(new List<int> { 1, 0 }, StringOper.ListStrToListInt(new List<string> { "1", "x" }));

@@ -69,6 +69,11 @@ namespace Common.Tests
             Assert.False(XMLHelper.ResultIsNULL("value NULL_"));
             Assert.True(XMLHelper.ResultIsNULLOrSpace("  "));
             Assert.False(XMLHelper.ResultIsNULLOrSpace("x"));
+            // A query under an inner element leaves the caller's document whole.
+            XmlElement whole = Root();
+            Assert.Equal("Bob", XMLHelper.GetSonStringByXpath(whole.ChildNodes[1], "name"));
+            Assert.Equal(1, XMLHelper.GetSonNodeListByXpath(whole.FirstChild, "name").Count);
+            Assert.Equal(Root().OuterXml, whole.OwnerDocument.DocumentElement.OuterXml);
         }
 
         [Fact]
@@ -104,6 +109,9 @@ namespace Common.Tests
             Assert.Equal("", XMLHelper.getXpathByNode(null));
             Assert.Equal("2", XMLHelper.GetElementById(root.OwnerDocument, "b").GetAttribute("id"));
             Assert.Throws<ArgumentException>(() => XMLHelper.GetElementById(root.OwnerDocument, "1"));
+            // A comment among the children is passed over.
+            root.PrependChild(root.OwnerDocument.CreateComment("note"));
+            Assert.Equal("2", XMLHelper.GetElementById(root.OwnerDocument, "b").GetAttribute("id"));
         }
 
         [Fact]
