@@ -10,8 +10,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Net;
 using Ionic.Zip;
-using ZXing;
-using NPOI.POIFS.NIO;
 
 namespace Common
 {
@@ -797,12 +795,8 @@ namespace Common
             fs.Read(bytes, 0, bytes.Length);
             fs.Close();
             Stream ms = new MemoryStream(bytes);
-            ms.Read(bytes, 0, bytes.Length);
-            ms.Seek(0, SeekOrigin.Begin);
-            MemoryStream mss = null;
             try
             {
-                mss = new MemoryStream(bytes);
                 using (Bitmap bmp = new Bitmap(ms))
                 {
                     return new Bitmap(bmp);
@@ -1105,16 +1099,14 @@ namespace Common
             }
             if (target1.Substring(0, 3) == "..\\")
             {
+                target1 = StringOper.GetRightStr(target1, "..\\");
+                if (resPath.LastIndexOf("\\") > 0)
                 {
-                    target1 = StringOper.GetRightStr(target1, "..\\");
-                    if (resPath.LastIndexOf("\\") > 0)
-                    {
-                        resPath = resPath.Substring(0, resPath.LastIndexOf("\\"));
-                    }
-                    else
-                    {
-                        return "3";
-                    }
+                    resPath = resPath.Substring(0, resPath.LastIndexOf("\\"));
+                }
+                else
+                {
+                    return "3";
                 }
             }
             string str = resPath + "\\" + target1;
@@ -1131,7 +1123,7 @@ namespace Common
             Stream so = null;
             try
             {
-                if (new FileSystemOperation().GetFilenSize(filename) > 20480 && new FileSystemOperation().getFileModiSpanTime(filename, 0) < 12000)
+                if (GetFilenSize(filename) > 20480 && getFileModiSpanTime(filename, 0) < 12000)
                 {
                     return 1;
                 }
@@ -1150,7 +1142,7 @@ namespace Common
                 so = new FileStream(filename, FileMode.Create);
                 long totalDownloadedByte = 0;
                 byte[] by = new byte[1024];
-                int osize = st.Read(by, 0, (int)by.Length);
+                int osize = st.Read(by, 0, by.Length);
                 while (osize > 0)
                 {
                     totalDownloadedByte = osize + totalDownloadedByte;
@@ -1258,9 +1250,6 @@ namespace Common
         public static Encoding GetFileType(FileStream fs)
         {
 
-            byte[] bUnicode = { 0xFF, 0xFE, 0x41 };
-            byte[] bBigEndianUnicode = { 0xFE, 0xFF, 0x00 };
-            byte[] bUTF8 = { 0xEF, 0xBB, 0xBF }; //带BOM
             Encoding reVal = Encoding.Default;
             System.IO.BinaryReader r = new System.IO.BinaryReader(fs, Encoding.Default);
             int i;
