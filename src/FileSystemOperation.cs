@@ -438,8 +438,8 @@ namespace Common
         /// <returns></returns>
         public static string GetValueFromSimDataFile(string dataFile, string clpara)
         {
-            List<string> fileLlist = ReadMultiFileToList(dataFile, "GB2312");
-            foreach (string l1 in fileLlist)
+            List<string> fileList = ReadMultiFileToList(dataFile, "GB2312");
+            foreach (string l1 in fileList)
             {
                 string pitem = StringOper.GetLeftStr(l1, ":");
                 if (pitem.ToUpper() == clpara.ToUpper())
@@ -459,26 +459,26 @@ namespace Common
         /// <returns></returns>
         public static int SetValueToSimDataFile(string dataFile, string clpara, string value)
         {
-            List<string> fileLlist = ReadMultiFileToList(dataFile, "GB2312");
+            List<string> fileList = ReadMultiFileToList(dataFile, "GB2312");
             StringBuilder sb = new StringBuilder();
             int bn = 0;
-            for (int v = 0; v < fileLlist.Count; v++)
+            for (int v = 0; v < fileList.Count; v++)
             {
-                string pitem = StringOper.GetLeftStr(fileLlist[v], ":");
+                string pitem = StringOper.GetLeftStr(fileList[v], ":");
                 if (pitem.ToUpper() == clpara.ToUpper())
                 {
                     bn = 1;
-                    string oldvalue = StringOper.GetRightStr(fileLlist[v], ":");
+                    string oldvalue = StringOper.GetRightStr(fileList[v], ":");
                     if ((oldvalue == null ? "" : oldvalue).Trim() == "")
                     {
-                        fileLlist[v] = fileLlist[v] + value;
+                        fileList[v] = fileList[v] + value;
                     }
                     else
                     {
-                        fileLlist[v] = pitem + ":" + value;
+                        fileList[v] = pitem + ":" + value;
                     }
                 }
-                sb.Append(fileLlist[v]);
+                sb.Append(fileList[v]);
                 sb.Append("\r\n");
             }
             if (bn == 0)
@@ -520,10 +520,10 @@ namespace Common
             string path1 = path.Replace("/", "\\") + "\\";
             path1 = path1.Replace("\\\\", "\\");
             path1 = path1.Replace("\\\\", "\\");
-            DirectoryInfo Directory = new DirectoryInfo(path1);
-            DirectoryInfo Direinfo = Directory.Parent;
-            if (Direinfo == null) return "";
-            string npath = Direinfo.FullName;
+            DirectoryInfo dirInfo = new DirectoryInfo(path1);
+            DirectoryInfo parentInfo = dirInfo.Parent;
+            if (parentInfo == null) return "";
+            string npath = parentInfo.FullName;
             return npath;
         }
         /// <summary>
@@ -636,16 +636,16 @@ namespace Common
                 Bitmap bmp = FileToBitmap(picName);
                 if (bmp == null) return rstStr;
                 int width = bmp.Size.Width;
-                int higth = bmp.Size.Height;
-                Color pc = bmp.GetPixel(width / 2, higth / 2);
+                int height = bmp.Size.Height;
+                Color pc = bmp.GetPixel(width / 2, height / 2);
                 rstStr = "0" + ColorTranslator.ToHtml(pc);
                 pc = bmp.GetPixel(width - 1, 0);
                 rstStr = rstStr + "_1" + ColorTranslator.ToHtml(pc);
                 pc = bmp.GetPixel(0, 0);
                 rstStr = rstStr + "_2" + ColorTranslator.ToHtml(pc);
-                pc = bmp.GetPixel(0, higth - 1);
+                pc = bmp.GetPixel(0, height - 1);
                 rstStr = rstStr + "_3" + ColorTranslator.ToHtml(pc);
-                pc = bmp.GetPixel(width - 1, higth - 1);
+                pc = bmp.GetPixel(width - 1, height - 1);
                 rstStr = rstStr + "_4" + ColorTranslator.ToHtml(pc);
                 bmp.Dispose();
             }
@@ -665,8 +665,8 @@ namespace Common
                 Bitmap bmp = FileToBitmap(picName);
                 if (bmp == null) return rstColor;
                 int width = bmp.Size.Width;
-                int higth = bmp.Size.Height;
-                if ((startX < width) && (startY < higth)) rstColor = bmp.GetPixel(startX, startY);
+                int height = bmp.Size.Height;
+                if ((startX < width) && (startY < height)) rstColor = bmp.GetPixel(startX, startY);
                 bmp.Dispose();
             }
             return rstColor;
@@ -708,9 +708,9 @@ namespace Common
             float sw = 0.0f;
             try
             {
-                System.Drawing.Image aa = System.Drawing.Image.FromFile(FileName);
-                sw = aa.HorizontalResolution;
-                aa.Dispose();
+                System.Drawing.Image image = System.Drawing.Image.FromFile(FileName);
+                sw = image.HorizontalResolution;
+                image.Dispose();
             }
             catch
             { }
