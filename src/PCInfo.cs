@@ -84,15 +84,12 @@ namespace Common
                     if (localIP.Contains(ipad))
                     {
                         String[] subnet = (String[])mo["IPSubnet"];
-                        String[] Gateways = (String[])mo["DefaultIPGateway"];
 
                         byte[] addr = IPAddress.Parse(ipad).GetAddressBytes();
                         byte[] mask = IPAddress.Parse(subnet[Array.IndexOf(addresses, ipad)]).GetAddressBytes();
-                        IPAddress broadcast;
                         for (int i = 0; i < addr.Length; i++)
                             addr[i] = (byte)(~mask[i] | addr[i]);
-                        broadcast = new IPAddress(addr);
-                        return broadcast;
+                        return new IPAddress(addr);
                     }
                 }
             }
@@ -108,7 +105,7 @@ namespace Common
             StringBuilder allip = new StringBuilder();
             try
             {
-                System.Text.StringBuilder builder = new System.Text.StringBuilder();
+                StringBuilder builder = new StringBuilder();
                 IPHostEntry ipHost = Dns.GetHostEntry(hostName);
                 for (int i = 0; i < ipHost.AddressList.Length; i++)
                 {
@@ -186,9 +183,9 @@ namespace Common
         {
             // Sources are tried in order until one gives at least 4 characters. The error marker
             // "no" is shorter, so a failing source also falls through.
-            string strDi = GetHardDiskID01() ?? "";
-            if (strDi.Length < 4) strDi = GetHardDiskID02() ?? "";
-            if (strDi.Length < 4) strDi = GetHardDiskID03() ?? "";
+            string strDi = GetPhysicalMediaSerial() ?? "";
+            if (strDi.Length < 4) strDi = GetDiskDriveSerial() ?? "";
+            if (strDi.Length < 4) strDi = GetFirstPhysicalMediaSerial() ?? "";
             if (strDi.Length < 4) strDi = GetSystemDiskLabel(GetSysDiskStr());
             return strDi;
         }
@@ -216,7 +213,7 @@ namespace Common
                 s = "no";
             }
 
-            return s.ToString();
+            return s;
         }
 
         private string GetSystemDiskLabel(string diskStr)
@@ -225,8 +222,6 @@ namespace Common
             string SystemDiskLabel;
             try
             {
-                ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
-
                 // The WMI object path takes the drive letter with a colon, for example
                 // deviceid="C:".
                 ManagementObject mo = new ManagementObject("win32_logicaldisk.deviceid=\"" + diskStr + ":\"");
@@ -271,7 +266,7 @@ namespace Common
 
         }
 
-        private string GetHardDiskID01()
+        private string GetPhysicalMediaSerial()
         {
             string strHDID = "";
             try
@@ -298,7 +293,7 @@ namespace Common
             return (strHDID ?? "").Trim();
         }
 
-        private string GetHardDiskID02()
+        private string GetDiskDriveSerial()
         {
             string strHDID = "";
             try
@@ -324,7 +319,7 @@ namespace Common
         }
 
 
-        private string GetHardDiskID03()
+        private string GetFirstPhysicalMediaSerial()
         {
             try
             {
