@@ -135,8 +135,8 @@ namespace Common {
         /// <param name="ipStr0">带.的IPV4地址</param>
         /// <returns>bool结果</returns>
         public bool IsIPV4( string ipStr0 ) {
-            // Each part must convert to a number from 0 to 255. The shown code does not itself
-            // check how many parts there are.
+            // Each part must be a number from 0 to 255. Only the first four parts are checked,
+            // and a part that is missing or not a whole number counts as 0.
             List<string> ipList = StringOper.StrToList( ipStr0, 4, '.' );
             foreach ( string ipStr in ipList ) {
                 int ip = StringOper.ObjectToInt( ipStr );
@@ -177,16 +177,16 @@ namespace Common {
                                     return true;
                                 } else {
                                     //concom.ini:compulsion
-                                    string conIp = FileSystemOperation.ReadSingleFile( System.IO.Directory.GetCurrentDirectory() + "\\" + "concom.ini", "GB2312" );
+                                    string concomMode = FileSystemOperation.ReadSingleFile( System.IO.Directory.GetCurrentDirectory() + "\\" + "concom.ini", "GB2312" );
                                     // A forced mode, switched on when concom.ini in the working
                                     // directory contains exactly "compulsion". The address is then
                                     // local if its first 8 characters equal the first 8 of
                                     // connect.ini.
-                                    if ( conIp == "compulsion" ) {
-                                        string ipAddressTmp = System.IO.Directory.GetCurrentDirectory() + "\\" + "connect.ini";
-                                        string ipAddressTmp1 = FileSystemOperation.ReadSingleFile( ipAddressTmp, "GB2312" );
+                                    if ( concomMode == "compulsion" ) {
+                                        string connectFile = System.IO.Directory.GetCurrentDirectory() + "\\" + "connect.ini";
+                                        string connectIp = FileSystemOperation.ReadSingleFile( connectFile, "GB2312" );
 
-                                        if ( StringOper.GetLeftStr( ipAddressTmp1, 8 ) == StringOper.GetLeftStr( ipAddress, 8 ) ) {
+                                        if ( StringOper.GetLeftStr( connectIp, 8 ) == StringOper.GetLeftStr( ipAddress, 8 ) ) {
                                             return true;
                                         } else {
                                             return false;
