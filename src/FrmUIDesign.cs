@@ -62,26 +62,25 @@ namespace Common
         public void SetPanelBorder(Panel curObject, PaintEventArgs e, int colorR = 0xca, int colorG = 0xce, int colorB = 0xdb, string bian = "A", ButtonBorderStyle style = ButtonBorderStyle.Solid)
         {
 
-            // Border widths in the order left (A), top, right, bottom; 1 draws that side and 0
-            // hides it.
-            int ColorValueA, ColorValueT, ColorValueR, ColorValueB;
-            ColorValueA = ColorValueT = ColorValueR = ColorValueB = 1;
+            // Border widths of the four sides; 1 draws that side and 0 hides it.
+            int leftWidth, topWidth, rightWidth, bottomWidth;
+            leftWidth = topWidth = rightWidth = bottomWidth = 1;
             // A value other than L, T, R or B keeps all four sides at width 1.
             if (bian == "L")
             {
-                ColorValueT = ColorValueR = ColorValueB = 0;
+                topWidth = rightWidth = bottomWidth = 0;
             }
             if (bian == "T")
             {
-                ColorValueA = ColorValueR = ColorValueB = 0;
+                leftWidth = rightWidth = bottomWidth = 0;
             }
             if (bian == "R")
             {
-                ColorValueA = ColorValueT = ColorValueB = 0;
+                leftWidth = topWidth = bottomWidth = 0;
             }
             if (bian == "B")
             {
-                ColorValueA = ColorValueT = ColorValueR = 0;
+                leftWidth = topWidth = rightWidth = 0;
             }
 
             //定义颜色
@@ -89,10 +88,10 @@ namespace Common
             // Draws on the Paint event's Graphics, so this must be called from the panel's Paint
             // handler to persist across repaints.
             ControlPaint.DrawBorder(e.Graphics, curObject.ClientRectangle,
-            MyColor, ColorValueA, style,//Left  
-            MyColor, ColorValueT, style,//Top  
-            MyColor, ColorValueR, style,//Right  
-            MyColor, ColorValueB, style);//Bottom  
+            MyColor, leftWidth, style,//Left  
+            MyColor, topWidth, style,//Top  
+            MyColor, rightWidth, style,//Right  
+            MyColor, bottomWidth, style);//Bottom  
         }
         #endregion
 
@@ -124,9 +123,9 @@ namespace Common
             // Margin is counted in QR modules, not pixels.
             zx.Options.Margin = 2; //设置二维码位置（与四周边距距离）  
             ZXing.Common.BitMatrix bitMatrix = zx.Encode(strCode);
-            Bitmap imageImage = zx.Write(bitMatrix); //bitMatrix写入的二维码对应的数据,输出为图片  
+            Bitmap image = zx.Write(bitMatrix); //bitMatrix写入的二维码对应的数据,输出为图片  
 
-            return imageImage;
+            return image;
         }
         #endregion
 
