@@ -12,8 +12,7 @@ namespace Common
         public static string GetNumFromString(string txt)
         {
             StringBuilder strBuilder = new StringBuilder();
-            string numStr = txt;
-            foreach (char c in numStr)
+            foreach (char c in txt)
             {
                 if (c >= '0' && c <= '9')
                     strBuilder.Append(c);
@@ -299,15 +298,15 @@ namespace Common
         public static string StrToAppCode(string oStr)
         {
             if (oStr == null) return "";
-            string resststr;
-            resststr = oStr.Replace("     ", " ");
-            resststr = resststr.Replace("    ", " ");
-            resststr = resststr.Replace("   ", " ");
-            resststr = resststr.Replace("  ", " ");
-            resststr = resststr.Replace("  ", " ");
-            resststr = resststr.Replace("  ", " ");
-            resststr = DelSpaceCharFrontBack(resststr);
-            return resststr;
+            string resStr;
+            resStr = oStr.Replace("     ", " ");
+            resStr = resStr.Replace("    ", " ");
+            resStr = resStr.Replace("   ", " ");
+            resStr = resStr.Replace("  ", " ");
+            resStr = resStr.Replace("  ", " ");
+            resStr = resStr.Replace("  ", " ");
+            resStr = DelSpaceCharFrontBack(resStr);
+            return resStr;
         }
 
         #region 字符串，数组，列表转化
@@ -325,7 +324,7 @@ namespace Common
         {
             if (oStr == null) return null;
             List<string> resList = new List<string>();
-            string[] strList = oStr.ToString().Split(splitChar);
+            string[] strList = oStr.Split(splitChar);
             if (listCount == 0) listCount = strList.Length;
             for (int i = 0; i < listCount; i++)
             {
@@ -742,7 +741,7 @@ namespace Common
             if (source == null || source.Length < 1) return "";
             int slength = source.Length;
             StringBuilder result = new StringBuilder();
-            string source2 = GetSimpleString(source).ToUpper(); ;
+            string source2 = GetSimpleString(source).ToUpper();
             foreach (char c in source2)
             {
                 if (c >= '0' && c <= '9')
