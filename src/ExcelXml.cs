@@ -141,10 +141,10 @@ namespace Common {
             //读取数据类型，如果有t表示str,这些从0开始
             if ( t == "s" ) {
                 int id = StringOper.ObjectToInt( value );
-                if ( id >= sharedStrings.Length ) return "CELLFULL"; ;
+                if ( id >= sharedStrings.Length ) return "CELLFULL";
                 value = sharedStrings[ id ];
             }
-            return value.ToString();
+            return value;
         }
         /// <summary>
         /// 打开并拷贝文件
